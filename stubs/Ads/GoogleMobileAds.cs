@@ -1,0 +1,63 @@
+// Stand-in for the AdMob SDK (GoogleMobileAds.Api): a load fills at once and raises its loaded
+// event; a show prints and raises opening then closed. Not the SDK.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+	public enum AdPosition { Top, Bottom }
+
+	public class AdSize
+	{
+		public static readonly AdSize SmartBanner = new AdSize ();
+	}
+
+	public class AdRequest
+	{
+		public class Builder
+		{
+			public AdRequest Build () => new AdRequest ();
+		}
+	}
+
+	public class AdFailedToLoadEventArgs : EventArgs
+	{
+		public string Message { get; set; }
+	}
+
+	public class InterstitialAd
+	{
+		public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		bool loaded;
+
+		public InterstitialAd (string adUnitId) { }
+
+		public void LoadAd (AdRequest request)
+		{
+			loaded = true;
+			OnAdLoaded?.Invoke (this, EventArgs.Empty);
+		}
+		public bool IsLoaded () => loaded;
+		public void Show ()
+		{
+			loaded = false;
+			Console.WriteLine ("Ad: AdMob interstitial");
+			OnAdOpening?.Invoke (this, EventArgs.Empty);
+			OnAdClosed?.Invoke (this, EventArgs.Empty);
+		}
+		public void Destroy () => loaded = false;
+	}
+
+	public class BannerView
+	{
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+		public BannerView (string adUnitId, AdSize size, AdPosition position) { }
+
+		public void LoadAd (AdRequest request) => OnAdLoaded?.Invoke (this, EventArgs.Empty);
+		public void Show () => Console.WriteLine ("Ad: AdMob banner shown");
+		public void Hide () => Console.WriteLine ("Ad: AdMob banner hidden");
+		public void Destroy () { }
+	}
+}
