@@ -48,6 +48,7 @@ namespace RALSALIO{
 		void OnEnable(){
 			TimeController.OnTimerOver += HandleOnTimerOver;
 			TargetsController.OnTargetsCompleted += HandleOnTargetsCompleted;
+			ExperiencePointsController.OnExperiencePointsAchieved += ExperiencePointsController_OnExperiencePointsAchieved;
 		}
 
 		void OnDisable(){
@@ -57,6 +58,7 @@ namespace RALSALIO{
 		void UnsubscribeEventHandlers(){
 			TimeController.OnTimerOver -= HandleOnTimerOver;
 			TargetsController.OnTargetsCompleted -= HandleOnTargetsCompleted;
+			ExperiencePointsController.OnExperiencePointsAchieved -= ExperiencePointsController_OnExperiencePointsAchieved;
 			AdController.OnAdAction -= AdController_OnAdAction;
 		}
 
@@ -173,7 +175,7 @@ namespace RALSALIO{
 					}
 				}).SetCloseButtonActive(true).SetOnClickClose(delegate{
 					ResumeGame ();
-					CustomEventsController.LogRewardVideoForExtraTimeEvent("yes");
+					CustomEventsController.LogRewardVideoForExtraTimeEvent("no");
 				});
 			}else{
 				Dialogue.InstantiateInfoDialogue().SetDescription("Video clip is not available right now. Please make sure you're connected to internet.").SetOnClickOkay(()=>{ResumeGame();});

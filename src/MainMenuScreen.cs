@@ -126,7 +126,7 @@ namespace RALSALIO{
 					Dialogue.InstantiateInfoDialogue ().SetDescription ("Restore purchases successful");
 				} else {
 					string id = extras [InventoryExtraKey.EXTRA_PURCHASE_ID] as string;
-					if (id == "com.example.tigersimulatorfree.removeads") {
+					if (id == InventoryController.UNLOCK_REMOVE_ADS_ID) {
 						Dialogue.InstantiateInfoDialogue ().SetDescription ("Ads removed succuessfuly");
 						AdController.SharedInstance ().HideAdmobBanner ();
 						CheckIfAdsAreRemoved ();

@@ -25,6 +25,7 @@ namespace RALSALIO
         public int  not3Time  = 8;
         public int  not4Time  = 15;
         public int  not5Time  = 20;
+        public string title = "Rampage";
         public string msg1 = "Let's rampage and destroy the city! Your dinosaur is waiting for you";
         public string msg2 = "Let's go on a vicious dinosaur attack.";
         public string msg3 = "Control your dino and rampage the whole city. What are you waiting for?";
@@ -56,6 +57,14 @@ namespace RALSALIO
 
         private void RemoveLocalNotifications()
         {
+            for (int id = 1; id <= 5; id++)
+            {
+                if (IsNotificationScheduled(id))
+                {
+                    LocalNotification.CancelNotification(id);
+                    NotificationScheduled(id, false);
+                }
+            }
         }
 
         private void NotificationScheduled(int id, bool val)
@@ -72,6 +81,8 @@ namespace RALSALIO
 
         private void AddNotification(int time, string message, int id)
         {
+            LocalNotification.SendNotification(id, time, title, message);
+            NotificationScheduled(id, true);
         }
 
         #endregion

@@ -52,7 +52,7 @@ namespace RALSALIO{
         {
             // Time is frozen while an ad is on screen, so ad time does not count toward the next
             // ad.
-            if (status == AdStatus.DISMISSED)
+            if (status == AdStatus.CLOSED)
             {
                 isFreeze = false;
             }

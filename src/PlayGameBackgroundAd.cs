@@ -78,9 +78,9 @@ namespace RALSALIO{
 
         private void AdController_OnAdAction(AdType type, AdStatus status, Dictionary<AdExtraKey, object> extras)
         {
-            if (status == AdStatus.DISMISSED)
+            if (status == AdStatus.CLOSED)
             {
-                // Dismissing an ad unfreezes the timer even if the game is still paused or has
+                // Closing an ad unfreezes the timer even if the game is still paused or has
                 // ended.
                 isFreeze = false;
             }
