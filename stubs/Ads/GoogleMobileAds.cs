@@ -57,7 +57,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd (AdRequest request) => OnAdLoaded?.Invoke (this, EventArgs.Empty);
 		public void Show () => Console.WriteLine ("Ad: AdMob banner shown");
-		public void Hide () => Console.WriteLine ("Ad: AdMob banner hidden");
+		public void Hide () { }
 		public void Destroy () { }
 	}
 }

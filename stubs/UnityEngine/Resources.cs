@@ -70,10 +70,19 @@ namespace UnityEngine
 
 		static JsonElement? Get (JsonElement node, string name) => node.TryGetProperty (name, out JsonElement v) ? v : (JsonElement?)null;
 
+		/// <summary>Looks in the loaded assemblies, then in those beside the running one.</summary>
 		static Type FindType (string name)
 		{
-			return AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetType (name)).FirstOrDefault (t => t != null)
-				?? throw new InvalidOperationException ("Prefab names an unknown type: " + name);
+			Type type = AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetType (name)).FirstOrDefault (t => t != null);
+			if (type != null)
+				return type;
+			var loaded = AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetName ().Name).ToHashSet ();
+			foreach (string dll in Directory.GetFiles (AppContext.BaseDirectory, "*.dll").Where (f => !loaded.Contains (Path.GetFileNameWithoutExtension (f))))
+				try {
+					type ??= Assembly.LoadFrom (dll).GetType (name);
+				} catch (BadImageFormatException) {
+				}
+			return type ?? throw new InvalidOperationException ("Prefab names an unknown type: " + name);
 		}
 
 		static void SetMember (object target, string name, JsonElement value, GameObject root)
