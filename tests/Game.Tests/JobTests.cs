@@ -1,0 +1,327 @@
+using System.IO;
+using System.Linq;
+using RALSALIO;
+using RALSALIO.Example;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>One test a job, driving the game as a player does.</summary>
+	public class JobTests : GameTest
+	{
+		static T Find<T> (string name) => Program.Find (name).GetComponent<T> ();
+
+		[Fact]
+		public void MainMenuOpensWithSavedXpMusicAndWorldRank ()
+		{
+			MyPrefs.SetTotalXpPoints (1234);
+			Boot ();
+			Assert.Equal ("1234", Text ("XpPoints"));
+			Assert.Contains ("Sound: MenuMusic", output.ToString ());
+			Engine.Run (3f);
+			Assert.Equal ("World Rank: <color=#00A2EDFF>1</color>", Text ("WorldRank"));
+		}
+
+		[Fact]
+		public void SettingsAreKeptAfterRestart ()
+		{
+			string file = Path.Combine (Path.GetTempPath (), Path.GetRandomFileName ());
+			PlayerPrefs.UseFile (file);
+			Boot ();
+			Tap ("Settings");
+			Find<Toggle> ("Low").isOn = true;
+			Find<Toggle> ("Sound").isOn = false;
+			Find<Toggle> ("Music").isOn = false;
+			Find<Slider> ("Volume").value = 0.3f;
+			Tap ("Close");
+
+			Engine.Reset ();
+			PlayerPrefs.UseFile (file);
+			int restart = output.ToString ().Length;
+			Boot ();
+			File.Delete (file);
+			Assert.Equal (576, Screen.width);
+			Assert.DoesNotContain ("Sound: MenuMusic", output.ToString ().Substring (restart));
+			Tap ("Settings");
+			Assert.True (Find<Toggle> ("Low").isOn);
+			Assert.False (Find<Toggle> ("High").isOn);
+			Assert.False (Find<Toggle> ("Sound").isOn);
+			Assert.False (Find<Toggle> ("Music").isOn);
+			Assert.Equal (0.3f, Find<Slider> ("Volume").value, 3);
+		}
+
+		[Fact]
+		public void CharactersPageSelectAndRefuseTheLockedPurchase ()
+		{
+			MyPrefs.SetSelectedCharacter (2);
+			Boot ();
+			Tap ("Characters");
+			Assert.False (Shown ("Prev"));
+			Tap ("Next");
+			Assert.Equal ("Unlock Dinosaur ", Text ("SelectTitle"));
+			Assert.Equal ("$0.99", Text ("PriceText"));
+			Tap ("Select");
+			Assert.Equal ("There is a problem with the payment. Please try later", Text ("Description"));
+			Tap ("Okay");
+			Tap ("Prev");
+			Assert.Equal ("Select Dinosaur ", Text ("SelectTitle"));
+			Tap ("Select");
+			Assert.Equal ("Selected ", Text ("SelectTitle"));
+			Assert.Equal (0, MyPrefs.GetSelectedCharacter ());
+			Tap ("Close");
+			Engine.Run (1f);
+			Assert.False (Shown ("SelectTitle"));
+			Assert.True (Shown ("Story"));
+		}
+
+		[Fact]
+		public void StoryPagesRefusesLockedLevelAndStartsAnOpenOne ()
+		{
+			Boot ();
+			Tap ("Story");
+			Tap ("Next");
+			Tap ("Next");
+			Assert.Equal ("Level 3", Text ("LevelNumber"));
+			Assert.Equal ("Locked", Text ("Stars"));
+			Assert.False (Shown ("Next"));
+			Tap ("Play");
+			Assert.StartsWith ("This level is locked", Text ("Description"));
+			Tap ("Okay");
+			Tap ("Prev");
+			Assert.Equal ("Stars: 0/3", Text ("Stars"));
+			Tap ("Play");
+			Engine.Run (1f);
+			Assert.Equal ("Destroy <color=#00A2EDFF>2 Cars</color>!", Text ("Target"));
+			Assert.Equal ("Time: 90", Text ("Timer"));
+			Tap ("Okay");
+			Engine.Run (2f);
+			Assert.Equal ("Time: 88", Text ("Timer"));
+			Assert.Equal ("0/2", Text ("Targets"));
+		}
+
+		[Fact]
+		public void FreeModeUnlocksByRatingThenUpgradesAndPlays ()
+		{
+			MyPrefs.SetTotalXpPoints (1500);
+			Boot ();
+			Tap ("Free");
+			Assert.StartsWith ("Rate us", Text ("Description"));
+			Tap ("Okay");
+			Assert.Contains ("OpenURL: market://details", output.ToString ());
+			Engine.Run (3.5f);
+			Assert.False (MyPrefs.IsMyGameAlreadyRated ());
+			Engine.Run (1f);
+			Assert.True (MyPrefs.IsMyGameAlreadyRated ());
+			Assert.StartsWith ("Congratulations! Free mode unlocked.", Text ("Description"));
+			Tap ("Okay");
+
+			Tap ("Free");
+			Assert.Equal ("XP: 1500", Text ("XP"));
+			Tap ("BuySpeed");
+			Assert.Equal ("Speed: 1/3", Text ("Speed"));
+			Assert.Equal ("XP: 500", Text ("XP"));
+			Tap ("BuyHealth");
+			Assert.StartsWith ("You need", Text ("Description"));
+			Assert.Equal (0, MyPrefs.GetHealthUpgrade ());
+			Tap ("Okay");
+			Tap ("Play");
+			Engine.Run (1f);
+			Assert.Equal (ModeType.FreeMode, Levels.CurrentMode);
+			Assert.StartsWith ("Achieve <color=#00A2EDFF>3000 Experience</color> Points!", Text ("Description"));
+			Tap ("Okay");
+			Assert.Equal ("Time: 1499", Text ("Timer"));
+			Assert.False (Shown ("Targets"));
+		}
+
+		[Fact]
+		public void StickWalksRunsAndTurnsThePlayer ()
+		{
+			StartFree ();
+			Joystick joystick = Object.FindObjectOfType<Joystick> ();
+			joystick.Hold (new Vector2 (0, 0.2f));
+			Engine.Run (1f);
+			Assert.Equal ("walk", Clip (Player.gameObject));
+			float walked = Player.transform.position.z;
+			Assert.InRange (walked, 0.4f, 0.8f);
+			joystick.Hold (new Vector2 (0, 1f));
+			Engine.Run (1f);
+			Assert.Equal ("run", Clip (Player.gameObject));
+			Assert.InRange (Player.transform.position.z - walked, 2.5f, 3.5f);
+			joystick.Hold (new Vector2 (1f, 0.2f));
+			Engine.Run (1f);
+			Assert.InRange (Player.transform.eulerAngles.y, 250f, 270f);
+			joystick.Release ();
+			Engine.Run (0.1f);
+			Assert.Equal ("idle", Clip (Player.gameObject));
+		}
+
+		[Fact]
+		public void WalkingIntoItemsScoresPlaysTheirSoundAndCountsTargets ()
+		{
+			StartStory (0);
+			Stick (0, 1f, 1.8f);
+			Assert.Equal ("XP: 95", Text ("Points"));
+			Assert.Equal (2, Count ("Sound: WaterHit"));
+			Assert.Equal (1, Count ("Sound: BoxHit"));
+			Assert.Equal ("2/3", Text ("Targets"));
+		}
+
+		[Fact]
+		public void AttackEatsAPersonAndASoldierInRange ()
+		{
+			StartFree ();
+			int people = Object.FindObjectsOfType<Person> ().Length;
+			Tap ("AttackButton");
+			Assert.Equal (people, Object.FindObjectsOfType<Person> ().Length);
+			Stick (0, 1f, 1.2f);
+			Tap ("AttackButton");
+			Assert.True (Object.FindObjectsOfType<Person> ().Length < people);
+			Assert.True (Health.currentHealth > Health.startingHealth);
+			Assert.Contains ("Sound: Scream", output.ToString ());
+
+			int soldiers = Object.FindObjectsOfType<Enemy> ().Length;
+			Stick (0, 1f, 6f);
+			Object.FindObjectOfType<Joystick> ().Release ();
+			Program.Find ("AttackButton").GetComponent<Button> ().onClick.Invoke ();
+			Engine.Run (0.1f);
+			Assert.Equal ("attack", Clip (Player.gameObject));
+			Engine.Run (1f);
+			Assert.True (Object.FindObjectsOfType<Enemy> ().Length < soldiers);
+		}
+
+		[Fact]
+		public void SoldiersWoundThePlayerUntilItDiesAndGameOverShowsLater ()
+		{
+			StartFree ();
+			Stick (0, 1f, 7f);
+			float health = Health.currentHealth;
+			Engine.Run (1f);
+			Assert.True (Health.currentHealth < health);
+			while (Health.currentHealth > 0)
+				Engine.Run (0.02f);
+			Assert.Equal ("die", Clip (Player.gameObject));
+			Engine.Run (3.9f);
+			Assert.False (Shown ("Title"));
+			Engine.Run (0.2f);
+			Assert.Equal ("Game Over", Text ("Title"));
+			Assert.Equal (0f, Find<Image> ("Health").fillAmount);
+		}
+
+		[Fact]
+		public void TimerOffersExtraTimeUnderTenSecondsAndRunsOut ()
+		{
+			StartStory (0);
+			Engine.Run (105f);
+			Assert.False (Shown ("Description"));
+			Engine.Run (3f);
+			Assert.Equal ("Time: 9", Text ("Timer"));
+			Assert.Contains ("EXTRA Time", Text ("Description"));
+			Tap ("Okay");
+			Assert.Contains ("Log: Event: reward_video_for_extra_time yes", output.ToString ());
+			Assert.Equal ("Time: 29", Text ("Timer"));
+
+			Engine.Run (27f);
+			Assert.Contains ("EXTRA Time", Text ("Description"));
+			Tap ("Close");
+			Assert.Contains ("Log: Event: reward_video_for_extra_time no", output.ToString ());
+			Engine.Run (13f);
+			Assert.Equal ("Level Failed", Text ("Title"));
+			Assert.Equal ("Time: 0", Text ("Timer"));
+		}
+
+		[Fact]
+		public void FinishingTargetsEndsTheLevelWithStarsAndGameOverButtonsLoadScenes ()
+		{
+			StartStory (1);
+			Stick (0, 1f, 5f);
+			Assert.Equal ("Level Cleared!", Text ("Title"));
+			Assert.Equal ("Stars: 3/3", Text ("Stars"));
+			Assert.Equal (3, Level.getStarsAchieved (1));
+			Assert.True (Level.isLevelCleared (2));
+			Tap ("Restart");
+			Engine.Run (1f);
+			Assert.Equal ("Destroy <color=#00A2EDFF>2 Cars</color>!", Text ("Target"));
+			Tap ("Okay");
+			Stick (0, 1f, 5f);
+			Tap ("NextLevel");
+			Engine.Run (1f);
+			Assert.Equal ("Destroy <color=#00A2EDFF>3 Gas Cans</color>!", Text ("Target"));
+			Tap ("Okay");
+			Stick (0, 1f, 6.5f);
+			Assert.Equal ("Level Cleared!", Text ("Title"));
+			Assert.False (Shown ("NextLevel"));
+			Tap ("MainMenu");
+			Engine.Run (1f);
+			Assert.True (Shown ("Story"));
+		}
+
+		[Fact]
+		public void PauseResumesShowsObjectivesSettingsRestartsAndGoesToMenu ()
+		{
+			StartStory (0);
+			Tap ("SettingsButton");
+			Assert.True (Shown ("Resume"));
+			Tap ("Resume");
+			Assert.True (Shown ("Joystick"));
+			Tap ("SettingsButton");
+			Tap ("Objectives");
+			Assert.Equal ("Destroy <color=#00A2EDFF>3 Hydrants</color>!", Text ("Target"));
+			Tap ("Okay");
+			Assert.True (Shown ("Joystick"));
+			Tap ("SettingsButton");
+			Tap ("Settings");
+			Assert.True (Shown ("Volume"));
+			Tap ("Close");
+			Assert.True (Shown ("Joystick"));
+			Stick (0, 1f, 1f);
+			Tap ("SettingsButton");
+			Tap ("Restart");
+			Engine.Run (1f);
+			Assert.Equal ("Time: 90", Text ("Timer"));
+			Tap ("Okay");
+			Assert.Equal (0f, Player.transform.position.z);
+			Tap ("SettingsButton");
+			Tap ("MainMenu");
+			Engine.Run (1f);
+			Assert.True (Shown ("Story"));
+		}
+
+		[Fact]
+		public void MenuButtonsAnswer ()
+		{
+			Boot ();
+			Tap ("LeaderBoard");
+			Assert.Contains ("Leaderboard total_xp: 1. local", output.ToString ());
+			Tap ("Feedback");
+			Assert.Equal (1, Count ("UniRate: rate prompt"));
+			Tap ("MoreGames");
+			Assert.Contains ("OpenURL: https://play.google.com/store/apps/details?id=com.example.simulator", output.ToString ());
+			Tap ("NightMode");
+			Assert.StartsWith ("Night Mode is Coming Soon.", Text ("Description"));
+			Tap ("Okay");
+			Assert.Equal (2, Count ("UniRate: rate prompt"));
+			Tap ("NoAds");
+			Tap ("Okay");
+			Assert.Equal ("There is a problem with the payment. Please try later", Text ("Description"));
+			Assert.False (InventoryController.isRemoveAdsUnLocked ());
+			Tap ("Okay");
+			Tap ("Restore");
+			Tap ("Okay");
+			Assert.Equal ("Restore purchasing is not supported on this platform.", Text ("Description"));
+		}
+
+		[Fact]
+		public void NotificationsAreScheduledAtStartAndAgainWithoutDuplicates ()
+		{
+			Boot ();
+			Assert.Equal (new [] { 1, 2, 3, 4, 5 }, LocalNotification.pending.Select (n => n.id));
+			Assert.Equal (86400, LocalNotification.pending [0].delaySeconds);
+			Engine.Reset ();
+			Boot ();
+			Assert.Equal (new [] { 1, 2, 3, 4, 5 }, LocalNotification.pending.Select (n => n.id));
+			Assert.Equal (5, Count ("Notification: cancelled"));
+		}
+	}
+}
