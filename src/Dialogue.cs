@@ -79,7 +79,6 @@ namespace RALSALIO
 		{
 			SoundController.PlayButtonSound ();
 			rt.DOShakeScale (0.5f, 0.1f, 10, 90);
-			gameObject.SetActive (false);
 			Destroy (gameObject);
 			if (callback != null) {
 				callback ();
