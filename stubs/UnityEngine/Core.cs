@@ -167,7 +167,6 @@ namespace UnityEngine
 				}
 			}
 		}
-		public bool isActiveAndEnabled => enabledFlag && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour

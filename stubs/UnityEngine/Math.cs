@@ -9,13 +9,8 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2 (0, 0);
-		public float magnitude => (float)Math.Sqrt (x * x + y * y);
-		public static Vector2 operator + (Vector2 a, Vector2 b) => new Vector2 (a.x + b.x, a.y + b.y);
-		public static Vector2 operator - (Vector2 a, Vector2 b) => new Vector2 (a.x - b.x, a.y - b.y);
-		public static Vector2 operator * (Vector2 a, float d) => new Vector2 (a.x * d, a.y * d);
 		public static implicit operator Vector3 (Vector2 v) => new Vector3 (v.x, v.y, 0);
 		public static implicit operator Vector2 (Vector3 v) => new Vector2 (v.x, v.y);
-		public override string ToString () => $"({x:0.00}, {y:0.00})";
 	}
 
 	public struct Vector3
@@ -32,16 +27,10 @@ namespace UnityEngine
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator - (Vector3 a) => new Vector3 (-a.x, -a.y, -a.z);
 		public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator * (float d, Vector3 a) => a * d;
 		public static Vector3 operator / (Vector3 a, float d) => new Vector3 (a.x / d, a.y / d, a.z / d);
-		public static bool operator == (Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
-		public static bool operator != (Vector3 a, Vector3 b) => !(a == b);
-		public override bool Equals (object o) => o is Vector3 v && this == v;
-		public override int GetHashCode () => HashCode.Combine (x, y, z);
 		public static float Distance (Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01 (t);
 		public static Vector3 Scale (Vector3 a, Vector3 b) => new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z);
-		public override string ToString () => $"({x:0.00}, {y:0.00}, {z:0.00})";
 	}
 
 	public struct Quaternion

@@ -44,7 +44,6 @@ namespace UnityEngine
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int> ();
 			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float> ();
-			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string> ();
 		}
 
 		static Store store = new Store ();
@@ -68,13 +67,10 @@ namespace UnityEngine
 			Save ();
 		}
 
-		public static bool HasKey (string key) => store.ints.ContainsKey (key) || store.floats.ContainsKey (key) || store.strings.ContainsKey (key);
 		public static int GetInt (string key, int defaultValue = 0) => store.ints.TryGetValue (key, out int v) ? v : defaultValue;
 		public static float GetFloat (string key, float defaultValue = 0f) => store.floats.TryGetValue (key, out float v) ? v : defaultValue;
-		public static string GetString (string key, string defaultValue = "") => store.strings.TryGetValue (key, out string v) ? v : defaultValue;
 		public static void SetInt (string key, int value) { store.ints [key] = value; Save (); }
 		public static void SetFloat (string key, float value) { store.floats [key] = value; Save (); }
-		public static void SetString (string key, string value) { store.strings [key] = value; Save (); }
 	}
 
 	[AttributeUsage (AttributeTargets.Field)] public class SerializeField : Attribute { }

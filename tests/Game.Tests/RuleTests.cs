@@ -35,7 +35,7 @@ namespace Game.Tests
 			Assert.False (Level.isLevelCleared (2));
 			Assert.Equal (2, Level.getClearedLevelsCount ());
 			Level.setLevelCleared (1);
-			Assert.False (PlayerPrefs.HasKey ("LEVEL_NO1"));
+			Assert.Equal (-1, PlayerPrefs.GetInt ("LEVEL_NO1", -1));
 			Level.setLevelCleared (2);
 			Assert.Equal (3, Level.getClearedLevelsCount ());
 			Level.setStarsAchieved (2, 2);
