@@ -162,8 +162,7 @@ namespace UnityEngine
 				Component receiver = target.components.FirstOrDefault (c => c.GetType ().GetMethod (method) != null)
 					?? throw new InvalidOperationException ($"Prefab {root.name}: no {method} on {target.name}");
 				Transform arg = e.TryGetProperty ("arg", out JsonElement a) ? At (root, a.GetString ()).transform : null;
-				MethodInfo m = receiver.GetType ().GetMethod (method);
-				evt.persistent.Add (value => m.Invoke (receiver, m.GetParameters ().Length == 0 ? null : new [] { value ?? arg }));
+				evt.persistent.Add (value => Engine.Call (receiver, method, value ?? arg));
 			}
 		}
 	}
