@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 namespace RALSALIO
 {
@@ -78,7 +77,6 @@ namespace RALSALIO
 		void Close (RectTransform rt, Action callback)
 		{
 			SoundController.PlayButtonSound ();
-			rt.DOShakeScale (0.5f, 0.1f, 10, 90);
 			Destroy (gameObject);
 			if (callback != null) {
 				callback ();

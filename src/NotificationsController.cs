@@ -25,7 +25,6 @@ namespace RALSALIO
         public int  not3Time  = 8;
         public int  not4Time  = 15;
         public int  not5Time  = 20;
-        public string title = "Rampage";
         public string msg1 = "Let's rampage and destroy the city! Your dinosaur is waiting for you";
         public string msg2 = "Let's go on a vicious dinosaur attack.";
         public string msg3 = "Control your dino and rampage the whole city. What are you waiting for?";
@@ -81,7 +80,7 @@ namespace RALSALIO
 
         private void AddNotification(int time, string message, int id)
         {
-            LocalNotification.SendNotification(id, time, title, message);
+            LocalNotification.SendNotification(id, time, message);
             NotificationScheduled(id, true);
         }
 

@@ -27,7 +27,9 @@ namespace RALSALIO
 			float nearestDistance = float.MaxValue;
 			foreach (TerrainItem item in FindObjectsOfType<TerrainItem> ()) {
 				float distance = Vector3.Distance (item.transform.position, player.position);
-				if (item.itemType == targetType && distance < nearestDistance) {
+				// A hit target keeps its place until its delayed Destroy; its save point mark is off from the hit.
+				Transform mark = item.transform.Find ("M_3D_Savepoint_01");
+				if (item.itemType == targetType && mark != null && mark.gameObject.activeInHierarchy && distance < nearestDistance) {
 					nearest = item;
 					nearestDistance = distance;
 				}

@@ -9,14 +9,45 @@ namespace RALSALIO
 	public static class SceneController
 	{
 		#region Screens
-		public static ObjectiveScreen InstantiateObjectiveScreen () { return InstantiateScreen<ObjectiveScreen> (); }
-		public static GameOverDialogue InstantiateGameOverDialogue () { return InstantiateScreen<GameOverDialogue> (); }
-		public static PauseDialogue InstantiatePauseDialogue () { return InstantiateScreen<PauseDialogue> (); }
-		public static SettingsDialogue InstantiateSettingsDialogue () { return InstantiateScreen<SettingsDialogue> (); }
-		public static MainMenuScreen InstantiateMainMenuScreen () { return InstantiateScreen<MainMenuScreen> (); }
-		public static UpgradeDialog InstantiateUpgradeScreen () { return InstantiateScreen<UpgradeDialog> (); }
-		public static LevelSelectionDialogue InstantiateLevelSelectionDialogue () { return InstantiateScreen<LevelSelectionDialogue> (); }
-		public static CharacterSelectionScreen InstantiateCharacterSelectionDialogue () { return InstantiateScreen<CharacterSelectionScreen> (); }
+		public static ObjectiveScreen InstantiateObjectiveScreen ()
+		{
+			return InstantiateScreen<ObjectiveScreen> ();
+		}
+
+		public static GameOverDialogue InstantiateGameOverDialogue ()
+		{
+			return InstantiateScreen<GameOverDialogue> ();
+		}
+
+		public static PauseDialogue InstantiatePauseDialogue ()
+		{
+			return InstantiateScreen<PauseDialogue> ();
+		}
+
+		public static SettingsDialogue InstantiateSettingsDialogue ()
+		{
+			return InstantiateScreen<SettingsDialogue> ();
+		}
+
+		public static MainMenuScreen InstantiateMainMenuScreen ()
+		{
+			return InstantiateScreen<MainMenuScreen> ();
+		}
+
+		public static UpgradeDialog InstantiateUpgradeScreen ()
+		{
+			return InstantiateScreen<UpgradeDialog> ();
+		}
+
+		public static LevelSelectionDialogue InstantiateLevelSelectionDialogue ()
+		{
+			return InstantiateScreen<LevelSelectionDialogue> ();
+		}
+
+		public static CharacterSelectionScreen InstantiateCharacterSelectionDialogue ()
+		{
+			return InstantiateScreen<CharacterSelectionScreen> ();
+		}
 
 		/// <summary>Each screen's prefab is named after its class.</summary>
 		public static T InstantiateScreen<T> () where T : Component

@@ -13,7 +13,7 @@ namespace ChartboostSDK
 		public override string ToString () => name;
 	}
 
-	public enum CBImpressionError { Internal, NoAdFound }
+	public enum CBImpressionError { }
 
 	public static class Chartboost
 	{

@@ -1,10 +1,10 @@
 // Stand-in for the AdMob SDK (GoogleMobileAds.Api): a load fills at once and raises its loaded
-// event; a show prints and raises opening then closed. Not the SDK.
+// event; a show prints and raises opening then closed; a banner prints when it shows or hides. Not the SDK.
 using System;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom }
 
 	public class AdSize
 	{
@@ -53,11 +53,23 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
+		bool shown;
+
 		public BannerView (string adUnitId, AdSize size, AdPosition position) { }
 
 		public void LoadAd (AdRequest request) => OnAdLoaded?.Invoke (this, EventArgs.Empty);
-		public void Show () => Console.WriteLine ("Ad: AdMob banner shown");
-		public void Hide () { }
+		public void Show ()
+		{
+			shown = true;
+			Console.WriteLine ("Ad: AdMob banner shown");
+		}
+		/// <summary>Hiding a banner that is not on screen changes nothing.</summary>
+		public void Hide ()
+		{
+			if (shown)
+				Console.WriteLine ("Ad: AdMob banner hidden");
+			shown = false;
+		}
 		public void Destroy () { }
 	}
 }

@@ -9,14 +9,14 @@ public static class LocalNotification
 	{
 		public int id;
 		public long delaySeconds;
-		public string title, message;
+		public string message;
 	}
 
 	public static readonly List<Pending> pending = new List<Pending> ();
 
-	public static void SendNotification (int id, long delaySeconds, string title, string message)
+	public static void SendNotification (int id, long delaySeconds, string message)
 	{
-		pending.Add (new Pending { id = id, delaySeconds = delaySeconds, title = title, message = message });
+		pending.Add (new Pending { id = id, delaySeconds = delaySeconds, message = message });
 		Console.WriteLine ($"Notification: scheduled {id} in {delaySeconds} s: {message}");
 	}
 

@@ -7,10 +7,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum ProductType { NonConsumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, PaymentDeclined }
+	public enum InitializationFailureReason { }
 
 	public interface IStoreConfiguration { }
 	public interface IGooglePlayConfiguration : IStoreConfiguration { void SetPublicKey (string key); }
@@ -28,7 +28,6 @@ namespace UnityEngine.Purchasing
 	public interface IStoreListener
 	{
 		void OnInitialized (IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed (InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase (PurchaseEventArgs e);
 		void OnPurchaseFailed (Product product, PurchaseFailureReason reason);
 	}

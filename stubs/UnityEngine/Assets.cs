@@ -16,9 +16,9 @@ namespace UnityEngine
 	public class Renderer : Component { public Material material; }
 	public class SkinnedMeshRenderer : Renderer { }
 	public class CanvasGroup : Behaviour { public float alpha = 1f; }
-	public struct LayerMask { public int value; }
+	public struct LayerMask { }
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Linear }
 
 	public static class AudioListener { public static float volume = 1f; }
 
@@ -54,7 +54,6 @@ namespace UnityEngine
 	{
 		public string name;
 		public float speed = 1f;
-		public float length;
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -63,18 +62,13 @@ namespace UnityEngine
 		List<AnimationState> states;
 		string playing;
 
-		List<AnimationState> States => states ??= clips.Select (c => new AnimationState { name = c.name, length = c.length }).ToList ();
+		List<AnimationState> States => states ??= clips.Select (c => new AnimationState { name = c.name }).ToList ();
 
 		public int GetClipCount () => clips.Length;
 		public AnimationState this [string name] => States.FirstOrDefault (s => s.name == name);
 		public IEnumerator GetEnumerator () => States.GetEnumerator ();
 		public AnimationClip GetClip (string name) => clips.FirstOrDefault (c => c.name == name);
 		public void CrossFade (string name) => playing = name;
-		public bool Play (string name)
-		{
-			playing = name;
-			return true;
-		}
 		public bool IsPlaying (string name) => playing == name;
 	}
 }

@@ -43,9 +43,6 @@ namespace UnityEngine
 		public static T Instantiate<T> (T original) where T : Object => (T)Engine.Clone (original, null, null, null);
 		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone (original, position, rotation, null);
 		public static T Instantiate<T> (T original, Transform parent) where T : Object => (T)Engine.Clone (original, null, null, parent);
-		public static Object Instantiate (Object original) => Engine.Clone (original, null, null, null);
-		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation) => Engine.Clone (original, position, rotation, null);
-		public static Object Instantiate (Object original, Transform parent) => Engine.Clone (original, null, null, parent);
 
 		public static T FindObjectOfType<T> () where T : Object => FindObjectsOfType<T> ().FirstOrDefault ();
 		public static T[] FindObjectsOfType<T> () where T : Object
@@ -74,7 +71,6 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject => this;
-		public bool activeSelf => activeFlag;
 		public bool activeInHierarchy => inScene && !destroyed && activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public bool CompareTag (string t) => tag == t;
 
@@ -101,16 +97,6 @@ namespace UnityEngine
 
 		public T GetComponent<T> () => components.OfType<T> ().FirstOrDefault (c => (c as Object));
 		public Component GetComponent (Type type) => components.FirstOrDefault (c => c && type.IsInstanceOfType (c));
-		public T GetComponentInChildren<T> ()
-		{
-			T own = GetComponent<T> ();
-			if (own != null)
-				return own;
-			foreach (Transform child in transform)
-				if (child.gameObject.activeInHierarchy && (own = child.gameObject.GetComponentInChildren<T> ()) != null)
-					return own;
-			return default;
-		}
 
 		public static GameObject FindGameObjectWithTag (string tag) => Engine.objects.FirstOrDefault (go => go.tag == tag && go.activeInHierarchy);
 		public static GameObject Find (string name) => Engine.objects.FirstOrDefault (go => go.name == name && go.activeInHierarchy);
@@ -141,10 +127,6 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public T GetComponent<T> () => gameObject.GetComponent<T> ();
-		public Component GetComponent (Type type) => gameObject.GetComponent (type);
-		public T GetComponentInChildren<T> () => gameObject.GetComponentInChildren<T> ();
-		public bool CompareTag (string t) => gameObject.CompareTag (t);
-		public void SendMessage (string methodName, object value = null) => gameObject.SendMessage (methodName, value);
 		public void BroadcastMessage (string methodName, object value = null) => gameObject.BroadcastMessage (methodName, value);
 	}
 
@@ -211,7 +193,6 @@ namespace UnityEngine
 		public Transform root => parentTransform == null ? this : parentTransform.root;
 		public int childCount => children.Count;
 		public Transform GetChild (int index) => children [index];
-		public int GetSiblingIndex () => parentTransform == null ? 0 : parentTransform.children.IndexOf (this);
 		public IEnumerator GetEnumerator () => children.ToList ().GetEnumerator ();
 
 		public Vector3 position {

@@ -65,8 +65,10 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears invokes, coroutines, scene loads and tweens.</summary>
 		public static void Reset ()
 		{
-			foreach (GameObject go in objects.Where (o => o.transform.parent == null).ToList ())
-				DestroyNow (go);
+			// Teardown callbacks may make new objects (a singleton asked for again), so repeat.
+			List<GameObject> roots;
+			while ((roots = objects.Where (o => o.transform.parent == null).ToList ()).Count > 0)
+				roots.ForEach (DestroyNow);
 			invokes.Clear ();
 			coroutines.Clear ();
 			pendingDestroys.Clear ();

@@ -6,9 +6,6 @@ using System.Linq;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction ();
-	public delegate void UnityAction<T0> (T0 arg0);
-
 	public abstract class UnityEventBase
 	{
 		/// <summary>The calls set in the prefab.</summary>
@@ -17,26 +14,12 @@ namespace UnityEngine.Events
 
 	public class UnityEvent : UnityEventBase
 	{
-		readonly List<UnityAction> listeners = new List<UnityAction> ();
-		public void AddListener (UnityAction call) => listeners.Add (call);
-		public void RemoveListener (UnityAction call) => listeners.Remove (call);
-		public void Invoke ()
-		{
-			persistent.ToList ().ForEach (p => p (null));
-			listeners.ToList ().ForEach (l => l ());
-		}
+		public void Invoke () => persistent.ToList ().ForEach (p => p (null));
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>> ();
-		public void AddListener (UnityAction<T0> call) => listeners.Add (call);
-		public void RemoveListener (UnityAction<T0> call) => listeners.Remove (call);
-		public void Invoke (T0 arg0)
-		{
-			persistent.ToList ().ForEach (p => p (arg0));
-			listeners.ToList ().ForEach (l => l (arg0));
-		}
+		public void Invoke (T0 arg0) => persistent.ToList ().ForEach (p => p (arg0));
 	}
 }
 

@@ -119,6 +119,5 @@ namespace UnityEngine
 		public static void InitState (int seed) => random = new System.Random (seed);
 		/// <summary>The upper bound is excluded.</summary>
 		public static int Range (int min, int max) => max <= min ? min : random.Next (min, max);
-		public static float Range (float min, float max) => min + (float)random.NextDouble () * (max - min);
 	}
 }

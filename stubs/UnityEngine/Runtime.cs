@@ -14,9 +14,9 @@ namespace UnityEngine
 		public static void LogError (object message) => Console.WriteLine ("Error: " + message);
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, IPhonePlayer, Android, LinuxPlayer }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -59,12 +59,6 @@ namespace UnityEngine
 		{
 			if (file != null)
 				File.WriteAllText (file, JsonSerializer.Serialize (store));
-		}
-
-		public static void DeleteAll ()
-		{
-			store = new Store ();
-			Save ();
 		}
 
 		public static int GetInt (string key, int defaultValue = 0) => store.ints.TryGetValue (key, out int v) ? v : defaultValue;

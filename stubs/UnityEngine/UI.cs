@@ -50,13 +50,12 @@ namespace UnityEngine.UI
 	{
 		public class SliderEvent : UnityEvent<float> { }
 		public SliderEvent onValueChanged = new SliderEvent ();
-		public float minValue = 0f, maxValue = 1f;
 		float current;
 
 		public float value {
 			get => current;
 			set {
-				float v = Mathf.Clamp (value, minValue, maxValue);
+				float v = Mathf.Clamp01 (value);
 				if (v == current)
 					return;
 				current = v;

@@ -81,15 +81,16 @@ namespace Game.Tests
 		{
 			Boot ();
 			Tap ("Story");
-			Tap ("Next");
-			Tap ("Next");
-			Assert.Equal ("Level 3", Text ("LevelNumber"));
+			for (int i = 0; i < 4; i++)
+				Tap ("Next");
+			Assert.Equal ("Level 5", Text ("LevelNumber"));
 			Assert.Equal ("Locked", Text ("Stars"));
 			Assert.False (Shown ("Next"));
 			Tap ("Play");
 			Assert.StartsWith ("This level is locked", Text ("Description"));
 			Tap ("Okay");
-			Tap ("Prev");
+			for (int i = 0; i < 3; i++)
+				Tap ("Prev");
 			Assert.Equal ("Stars: 0/3", Text ("Stars"));
 			Tap ("Play");
 			Engine.Run (1f);
@@ -250,6 +251,14 @@ namespace Game.Tests
 			Assert.Equal ("Destroy <color=#00A2EDFF>3 Gas Cans</color>!", Text ("Target"));
 			Tap ("Okay");
 			Stick (0, 1f, 6.5f);
+			Tap ("NextLevel");
+			Engine.Run (1f);
+			Tap ("Okay");
+			Stick (0, 1f, 6f);
+			Tap ("NextLevel");
+			Engine.Run (1f);
+			Tap ("Okay");
+			Stick (0, 1f, 7f);
 			Assert.Equal ("Level Cleared!", Text ("Title"));
 			Assert.False (Shown ("NextLevel"));
 			Tap ("MainMenu");
