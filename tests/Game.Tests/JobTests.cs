@@ -11,6 +11,9 @@ namespace Game.Tests
 	/// <summary>One test a job, driving the game as a player does.</summary>
 	public class JobTests : GameTest
 	{
+		/// <summary>A seed whose first coin shows the ad.</summary>
+		const int AdSeed = 1;
+
 		static T Find<T> (string name) => Program.Find (name).GetComponent<T> ();
 
 		[Fact]
@@ -264,6 +267,73 @@ namespace Game.Tests
 			Tap ("MainMenu");
 			Engine.Run (1f);
 			Assert.True (Shown ("Story"));
+		}
+
+		[Fact]
+		public void HudShowsTheObjectiveTheRadarToTheNextTargetAndSwitchesTheCamera ()
+		{
+			StartStory (0);
+			Tap ("ObjectivesButton");
+			Assert.False (Shown ("Joystick"));
+			Assert.False (Shown ("Radar"));
+			Assert.Equal ("Destroy <color=#00A2EDFF>3 Hydrants</color>!", Text ("Target"));
+			Tap ("Okay");
+			Assert.True (Shown ("Joystick"));
+			Stick (0, 1f, 1f);
+			Assert.Equal (2.94f, Player.transform.position.z, 2);
+			Assert.Equal ("3 m", Text ("Distance"));
+
+			Transform camera = GameObject.FindGameObjectWithTag ("MainCamera").transform;
+			Assert.Equal (-8f, camera.position.z - Player.transform.position.z, 0);
+			Tap ("CameraButton");
+			Assert.Equal (-16f, camera.position.z - Player.transform.position.z, 0);
+			Tap ("CameraButton");
+			Assert.Equal (-8f, camera.position.z - Player.transform.position.z, 0);
+		}
+
+		[Fact]
+		public void AdsStartOnTheFourthLaunchBannerAfterFiveLevelsAndInGameAfterTheFirstTwo ()
+		{
+			for (int launch = 1; launch <= 4; launch++) {
+				Engine.Reset ();
+				Boot ();
+				Engine.Run (4f);
+				Assert.Equal (launch == 4 ? 1 : 0, Count (" interstitial"));
+			}
+			Level.setStarsAchieved (0, 2);
+			Level.setLevelCleared (2);
+			Level.setLevelCleared (3);
+			Engine.Reset ();
+			Boot ();
+			Assert.Equal (0, Count ("Ad: AdMob banner"));
+			Level.setLevelCleared (4);
+			Engine.Reset ();
+			Boot ();
+			Assert.Equal (1, Count ("Ad: AdMob banner shown"));
+			Tap ("Characters");
+			Assert.Equal (1, Count ("Ad: AdMob banner hidden"));
+
+			for (int level = 0; level <= 2; level++) {
+				Engine.Reset ();
+				StartStory (level);
+				Engine.Run (1f);
+				int ads = Count (" interstitial");
+				UnityEngine.Random.InitState (AdSeed);
+				Engine.Run (55f);
+				Assert.Equal (level == 2, Count (" interstitial") > ads);
+			}
+			Engine.Reset ();
+			StartFree ();
+			Engine.Run (1f);
+			int before = Count (" interstitial");
+			Tap ("ObjectivesButton");
+			UnityEngine.Random.InitState (AdSeed);
+			Engine.Run (55f);
+			Assert.Equal (before, Count (" interstitial"));
+			Tap ("Okay");
+			UnityEngine.Random.InitState (AdSeed);
+			Engine.Run (55f);
+			Assert.True (Count (" interstitial") > before);
 		}
 
 		[Fact]
