@@ -3,6 +3,7 @@ using System.Linq;
 using RALSALIO;
 using RALSALIO.Example;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,6 +16,15 @@ namespace Game.Tests
 		const int AdSeed = 1;
 
 		static T Find<T> (string name) => Program.Find (name).GetComponent<T> ();
+
+		/// <summary>The game over's points went to the saved total and onto the leaderboard.</summary>
+		static void AssertPointsAreSaved (long board)
+		{
+			int points = int.Parse (Text ("Points").Substring (4));
+			Assert.True (points > 0);
+			Assert.Equal (points, MyPrefs.GetTotalXpPoints ());
+			Assert.Equal (board + points, Singleton<LeaderBoardController>.Instance.currentUserScore.value);
+		}
 
 		[Fact]
 		public void MainMenuOpensWithSavedXpMusicAndWorldRank ()
@@ -56,7 +66,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CharactersPageSelectAndRefuseTheLockedPurchase ()
+		public void CharactersPageSelectAndBuyTheLockedOneOnlyWhenPaid ()
 		{
 			MyPrefs.SetSelectedCharacter (2);
 			Boot ();
@@ -68,11 +78,20 @@ namespace Game.Tests
 			Tap ("Select");
 			Assert.Equal ("There is a problem with the payment. Please try later", Text ("Description"));
 			Tap ("Okay");
+			UnityPurchasing.PayNextPurchaseForTest = true;
+			Tap ("Select");
+			Assert.Equal ("Congratulations! Dinosaur is unlocked.", Text ("Description"));
+			Assert.Equal ("Selected ", Text ("SelectTitle"));
+			Assert.Equal (1, MyPrefs.GetSelectedCharacter ());
+			Tap ("Okay");
 			Tap ("Prev");
 			Assert.Equal ("Select Dinosaur ", Text ("SelectTitle"));
 			Tap ("Select");
 			Assert.Equal ("Selected ", Text ("SelectTitle"));
 			Assert.Equal (0, MyPrefs.GetSelectedCharacter ());
+			Tap ("Next");
+			Assert.Equal ("Select Dinosaur ", Text ("SelectTitle"));
+			Assert.False (Shown ("PriceText"));
 			Tap ("Close");
 			Engine.Run (1f);
 			Assert.False (Shown ("SelectTitle"));
@@ -137,6 +156,9 @@ namespace Game.Tests
 			Tap ("Okay");
 			Assert.Equal ("Time: 1499", Text ("Timer"));
 			Assert.False (Shown ("Targets"));
+			Stick (0, 1f, 1f);
+			// A second's run takes the player 2.94 without the speed step.
+			Assert.Equal (3.53f, Player.transform.position.z, 2);
 		}
 
 		[Fact]
@@ -199,10 +221,16 @@ namespace Game.Tests
 		public void SoldiersWoundThePlayerUntilItDiesAndGameOverShowsLater ()
 		{
 			StartFree ();
+			long board = Singleton<LeaderBoardController>.Instance.currentUserScore.value;
 			Stick (0, 1f, 7f);
-			float health = Health.currentHealth;
-			Engine.Run (1f);
-			Assert.True (Health.currentHealth < health);
+			int hits = 0;
+			for (int frame = 0; frame < 50; frame++) {
+				float health = Health.currentHealth;
+				Engine.Run (0.02f);
+				hits += Health.currentHealth < health ? 1 : 0;
+			}
+			// Each soldier in reach fires once a second.
+			Assert.InRange (hits, 1, Object.FindObjectsOfType<Enemy> ().Length);
 			while (Health.currentHealth > 0)
 				Engine.Run (0.02f);
 			Assert.Equal ("die", Clip (Player.gameObject));
@@ -211,13 +239,16 @@ namespace Game.Tests
 			Engine.Run (0.2f);
 			Assert.Equal ("Game Over", Text ("Title"));
 			Assert.Equal (0f, Find<Image> ("Health").fillAmount);
+			AssertPointsAreSaved (board);
 		}
 
 		[Fact]
 		public void TimerOffersExtraTimeUnderTenSecondsAndRunsOut ()
 		{
 			StartStory (0);
-			Engine.Run (105f);
+			long board = Singleton<LeaderBoardController>.Instance.currentUserScore.value;
+			Stick (0, 1f, 1f);
+			Engine.Run (104f);
 			Assert.False (Shown ("Description"));
 			Engine.Run (3f);
 			Assert.Equal ("Time: 9", Text ("Timer"));
@@ -233,6 +264,9 @@ namespace Game.Tests
 			Engine.Run (13f);
 			Assert.Equal ("Level Failed", Text ("Title"));
 			Assert.Equal ("Time: 0", Text ("Timer"));
+			Assert.Equal ("Stars: 0/3", Text ("Stars"));
+			Assert.Equal (0, Level.getStarsAchieved (0));
+			AssertPointsAreSaved (board);
 		}
 
 		[Fact]
