@@ -28,7 +28,7 @@ namespace RALSALIO
 			foreach (TerrainItem item in FindObjectsOfType<TerrainItem> ()) {
 				float distance = Vector3.Distance (item.transform.position, player.position);
 				// A hit target keeps its place until its delayed Destroy; its save point mark is off from the hit.
-				Transform mark = item.transform.Find ("M_3D_Savepoint_01");
+				Transform mark = item.transform.Find (TerrainItem.SAVE_POINT_PARTICLE_SYSTEM_NAME);
 				if (item.itemType == targetType && mark != null && mark.gameObject.activeInHierarchy && distance < nearestDistance) {
 					nearest = item;
 					nearestDistance = distance;

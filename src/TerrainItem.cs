@@ -9,7 +9,7 @@ namespace RALSALIO
 	{
 		#region Members
 		
-		private const string SAVE_POINT_PARTICLE_SYSTEM_NAME = "M_3D_Savepoint_01";
+		public const string SAVE_POINT_PARTICLE_SYSTEM_NAME = "M_3D_Savepoint_01";
 		private static Dictionary<string, Transform> particleSystemsMap;
 		private Rigidbody mRigidbody;
 		public TerrainItemType itemType;
