@@ -200,7 +200,7 @@ namespace RALSALIO
 		}
 
 		/// <summary>
-		/// Closing More Apps always tries to show a full-screen ad straight away.
+		/// Closing More Apps tries to show a full-screen ad straight away, unless ads were removed.
 		/// </summary>
 		void didCloseMoreApps(CBLocation location) {
 			if (OnAdAction != null) {
@@ -472,10 +472,12 @@ namespace RALSALIO
 		}
 
 		/// <summary>
-		/// Tries AdMob, then Chartboost, then AppLovin. When none has an ad ready, the empty body
-		/// means nothing else happens.
+		/// Tries AdMob, then Chartboost, then AppLovin, unless ads were removed. When none has an
+		/// ad ready, the empty body means nothing else happens.
 		/// </summary>
 		public void ShowMoreAppsCloseAd(){
+			if (InventoryController.isRemoveAdsUnLocked())
+				return;
             if (!ShowAdmobFullscreenAd() &&
               !ShowChartboostFullscreenAd() && !ShowAppLovinFullScreenAd())
             {

@@ -27,6 +27,7 @@ namespace RALSALIO{
 
 		public static event Action<GameController> OnAttackPress;
 		bool isGamePaused;
+		bool isPausedByAd;
 		
 		void Start () {
 			player = GameObject.FindGameObjectWithTag ("Player");
@@ -65,8 +66,13 @@ namespace RALSALIO{
 		void AdController_OnAdAction(AdType type, AdStatus status, Dictionary<AdExtraKey, object>  extras)
 		{
 			if (status == AdStatus.CLOSED) {
-				ResumeGame();
+				// An ad shown over a pause leaves the game paused; a rewarded video's close always
+				// resumes, since a video that is skipped completes nothing.
+				if (isPausedByAd || type == AdType.REWARDED_VIDEO) {
+					ResumeGame();
+				}
 			}else if(status == AdStatus.DISPLAYED){ 
+				isPausedByAd = !isGamePaused;
 				PauseGame();
 			}
 			if (type == AdType.REWARDED_VIDEO && status == AdStatus.COMPLETED) {

@@ -192,9 +192,9 @@ namespace RALSALIO{
                 // This array is built but never passed to the leaderboard, so the load is not
                 // filtered by it.
                 string[] ids = { Social.localUser.id };
-                // A fresh leaderboard object is made on every call, and the callback reads
-                // whichever one the field holds when it runs.
-                highScoresBoard = Social.CreateLeaderboard();
+                // A fresh leaderboard object is made on every call, and the callback reads the
+                // one its own call made, even when a later call has replaced the field.
+                ILeaderboard board = highScoresBoard = Social.CreateLeaderboard();
                 highScoresBoard.id = LbTotalXpID;
                 highScoresBoard.LoadScores((success) =>
                 { 
@@ -202,10 +202,9 @@ namespace RALSALIO{
 
 					if(success)
 					{
-						// localUserScore may be null if the user has no entry yet, and the rank
-						// log below reads it directly.
-						currentUserScore = highScoresBoard.localUserScore;
-						Logging("got current high score rank: " + currentUserScore.rank); 
+						// localUserScore is null while the user has no entry yet.
+						currentUserScore = board.localUserScore;
+						Logging("got current high score rank: " + currentUserScore?.rank); 
 					} 
 					else
 					{

@@ -13,6 +13,11 @@ namespace RALSALIO{
         /// </summary>
         private bool isFreeze = true;
 
+        /// <summary>
+        /// True between OnGameStart or OnGameResume and OnGamePause or OnGameEnd.
+        /// </summary>
+        private bool isGameRunning;
+
         [SerializeField] private float showAdAt = 50f;
         #endregion
 
@@ -69,20 +74,22 @@ namespace RALSALIO{
         private void GameController_OnGameEndPause(GameController gc)
         {
             isFreeze = true;
+            isGameRunning = false;
         }
 
         private void GameController_OnGameStartResume(GameController gc)
         {
             isFreeze = false;
+            isGameRunning = true;
         }
 
         private void AdController_OnAdAction(AdType type, AdStatus status, Dictionary<AdExtraKey, object> extras)
         {
             if (status == AdStatus.CLOSED)
             {
-                // Closing an ad unfreezes the timer even if the game is still paused or has
-                // ended.
-                isFreeze = false;
+                // Closing an ad unfreezes the timer only while the game runs, not when it is
+                // paused or has ended.
+                isFreeze = !isGameRunning;
             }
             else if (status == AdStatus.DISPLAYED)
             {

@@ -70,8 +70,8 @@ namespace RALSALIO{
 
         public void HealSelf(float healingValue)
         {
-            // Healing has no upper limit, so health can pass startingHealth.
-            currentHealth += healingValue;
+            // Healing stops at the maximum, startingHealth.
+            currentHealth = UnityEngine.Mathf.Min(currentHealth + healingValue, startingHealth);
             icon.DOKill();
             icon.localScale = UnityEngine.Vector3.one;
             icon.DOScale(1.3f, timeDurationOfFading).SetEase(Ease.OutBack).SetLoops(4, LoopType.Yoyo);

@@ -110,6 +110,7 @@ namespace UnityEngine
 		public static int FloorToInt (float f) => (int)Math.Floor (f);
 		public static float Clamp (float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01 (float v) => Clamp (v, 0f, 1f);
+		public static float Min (float a, float b) => a < b ? a : b;
 		public static float Lerp (float a, float b, float t) => a + (b - a) * Clamp01 (t);
 	}
 

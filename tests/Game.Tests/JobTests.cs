@@ -202,9 +202,11 @@ namespace Game.Tests
 			Tap ("AttackButton");
 			Assert.Equal (people, Object.FindObjectsOfType<Person> ().Length);
 			Stick (0, 1f, 1.2f);
+			Health.TakeDamage (5f);
 			Tap ("AttackButton");
 			Assert.True (Object.FindObjectsOfType<Person> ().Length < people);
-			Assert.True (Health.currentHealth > Health.startingHealth);
+			// Eating heals, up to the maximum.
+			Assert.Equal (Health.startingHealth, Health.currentHealth);
 			Assert.Contains ("Sound: Scream", output.ToString ());
 
 			int soldiers = Object.FindObjectsOfType<Enemy> ().Length;
@@ -368,6 +370,16 @@ namespace Game.Tests
 			UnityEngine.Random.InitState (AdSeed);
 			Engine.Run (55f);
 			Assert.True (Count (" interstitial") > before);
+
+			// The pause dialogue's ad closes with the game still paused.
+			UnityEngine.Random.InitState (AdSeed);
+			Tap ("SettingsButton");
+			int paused = Count (" interstitial");
+			string time = Text ("Timer");
+			Engine.Run (55f);
+			Assert.Equal ((paused, time), (Count (" interstitial"), Text ("Timer")));
+			Tap ("Resume");
+			Assert.True (Shown ("Joystick"));
 		}
 
 		[Fact]

@@ -166,6 +166,9 @@ namespace Game.Tests
 			Assert.Equal (20000, MyPrefs.GetTotalXpPoints ());
 			Assert.False (Shown ("MoreGames"));
 			Assert.False (Singleton<AdController>.Instance.ShowBestFullscreenAdWithProbability ());
+			Chartboost.cacheMoreApps (CBLocation.Default);
+			Singleton<AdController>.Instance.ShowChartboostMoreApps ();
+			Assert.Equal (0, Count (" interstitial"));
 		}
 
 		[Fact]
@@ -221,6 +224,14 @@ namespace Game.Tests
 			Singleton<LeaderBoardController>.Instance.ReportXpPointsScore (300);
 			Singleton<LeaderBoardController>.Instance.ReportXpPointsScore (200);
 			Assert.Equal (start + 500, Singleton<LeaderBoardController>.Instance.currentUserScore.value);
+
+			// A board the user has no entry on yet still answers the load.
+			typeof (LeaderBoardController).GetField ("LbTotalXpID", BindingFlags.NonPublic | BindingFlags.Instance)
+				.SetValue (Singleton<LeaderBoardController>.Instance, "empty board");
+			bool loaded = false;
+			Singleton<LeaderBoardController>.Instance.LoadCurrentUserScore (() => loaded = true);
+			Assert.True (loaded);
+			Assert.Null (Singleton<LeaderBoardController>.Instance.currentUserScore);
 		}
 
 		[Fact]
