@@ -33,7 +33,7 @@ namespace RALSALIO{
 						newHumanIndex = Random.Range(0,totalHumanInArea);
 					}
 					children.Add(newHumanIndex);
-					Transform human = (Transform) Instantiate(StaticHumanPrefab,area.GetChild(newHumanIndex).position,area.GetChild(newHumanIndex).rotation);
+					Transform human = Instantiate(StaticHumanPrefab,area.GetChild(newHumanIndex).position,area.GetChild(newHumanIndex).rotation);
 					human.SetParent(transform);
 					human.GetChild(0).GetComponent<SkinnedMeshRenderer>().material = material;
 				}
@@ -53,7 +53,7 @@ namespace RALSALIO{
 						newSoldierIndex = Random.Range(0,totalSoldierInArea);
 					}
 					children.Add(newSoldierIndex);
-					Transform soldier = (Transform) Instantiate(SoldierPrefab,area.GetChild(newSoldierIndex).position,area.GetChild(newSoldierIndex).rotation);
+					Transform soldier = Instantiate(SoldierPrefab,area.GetChild(newSoldierIndex).position,area.GetChild(newSoldierIndex).rotation);
 					soldier.SetParent(transform);
 					soldier.name = "Soldier"+soldier_index;
 					soldier.GetChild(1).GetComponent<SkinnedMeshRenderer>().material = material;

@@ -145,7 +145,7 @@ namespace RALSALIO{
 				qualityValue = 0;
 				factor = 0.45f;
 			}
-			Screen.SetResolution ((int)((float)width * factor), (int)((float)height * factor), true);
+			Screen.SetResolution ((int)(width * factor), (int)(height * factor), true);
 			PlayerPrefs.SetInt (PREFS_Visual_Quality, qualityValue);
 		}
 	}

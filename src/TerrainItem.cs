@@ -32,7 +32,7 @@ namespace RALSALIO
 				Transform particleSystem = GetParticleSystemByName (SAVE_POINT_PARTICLE_SYSTEM_NAME);
 				// The effect is parented to this item, so it moves with it and is destroyed with
 				// it.
-				Transform savePointPS = (Transform)Instantiate (particleSystem, this.transform);
+				Transform savePointPS = Instantiate (particleSystem, this.transform);
 				savePointPS.localScale = Vector3.one;
 				savePointPS.localPosition = Vector3.zero;
 				savePointPS.name = SAVE_POINT_PARTICLE_SYSTEM_NAME;
@@ -121,7 +121,7 @@ namespace RALSALIO
 				Transform particleSystem = GetParticleSystemByName (particleSystemName);
 				// The copy is not parented, so it keeps playing after this item is deactivated or
 				// destroyed.
-				Transform particleSystemCopy = (Transform)Instantiate (particleSystem, this.transform.position, particleSystem.rotation);
+				Transform particleSystemCopy = Instantiate (particleSystem, this.transform.position, particleSystem.rotation);
 				// destroy after 5 secs
 				Destroy (particleSystemCopy.gameObject, 5f);
 			}
