@@ -75,8 +75,8 @@ namespace RALSALIO{
                 animations.Add( state.name );
             }
 
-            myAnimation[animations[2]].speed = runAnimSpeed;
-            myAnimation[animations[1]].speed = walkAnimSpeed;
+            myAnimation[animations[RUN_ANIMATION_INDEX]].speed = runAnimSpeed;
+            myAnimation[animations[WALK_ANIMATION_INDEX]].speed = walkAnimSpeed;
             movingVec = Vector2.zero;
 
             isCameraRotationComplete = true;
