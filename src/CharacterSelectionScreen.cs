@@ -181,8 +181,7 @@ namespace RALSALIO
 			// Child indices of characterTransforms match page numbers, so their order sets the
 			// order of characters.
 			characterTransforms.GetChild (prevPage).gameObject.SetActive (false);
-			Transform temp = characterTransforms.GetChild (nextPage);
-			temp.gameObject.SetActive (true);
+			characterTransforms.GetChild (nextPage).gameObject.SetActive (true);
 
 
 			// Animation Part 

@@ -21,10 +21,7 @@ namespace RALSALIO{
 			OnTapOkay = OnTap;
 			Level level=Singleton<LevelController>.Instance.CurrentLevel;
 			string str="Destroy "+SceneController.getColoredString(""+level.targetCount+" "+level.targetName+"s")+"!";
-			// The delay is raised after use and not read again, so the text starts at once.
-			float delay = 0;
-			targetText.DOText (str,0.5f,true).SetDelay(delay);
-			delay += 0.5f;
+			targetText.DOText (str,0.5f,true);
 			sunrays.DOLocalRotate (new Vector3 (0, 0, 360), 7.5f, RotateMode.FastBeyond360).SetLoops (-1, LoopType.Restart).SetEase(Ease.Linear);
 		}
 		void Update()

@@ -315,14 +315,9 @@ namespace RALSALIO{
                 // Returns to idle early, at attackDelaySpeed of the clip length, and forcing is
                 // needed to leave the attacking state.
                 StartCoroutine(GoToIdle(animLength * attackDelaySpeed, true));
-                bool isActive = false;
-                isActive = true;
-                if(isActive)
-                {
-                    int range = UnityEngine.Random.Range(0, attackingClip.Length);
-                    // attackingClip must hold at least one clip, or the index is out of range.
-                    Singleton<SoundController>.Instance.PlayFX(attackingClip[range]);
-                }
+                int clipIndex = UnityEngine.Random.Range(0, attackingClip.Length);
+                // attackingClip must hold at least one clip, or the index is out of range.
+                Singleton<SoundController>.Instance.PlayFX(attackingClip[clipIndex]);
             }
         }
 
