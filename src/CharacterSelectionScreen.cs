@@ -135,9 +135,9 @@ namespace RALSALIO
 			rt.DOShakeScale (0.5f, 0.1f, 10, 90);
 
 
-			int n = characterTransforms.childCount;
+			int pageCount = characterTransforms.childCount;
 			// On the last page, the next button shows a closing message instead of moving on.
-			if (currentPage < n - 1) {
+			if (currentPage < pageCount - 1) {
 				int prevPage = currentPage;
 				
                 this.currentPage++;

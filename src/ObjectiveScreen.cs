@@ -34,15 +34,15 @@ namespace RALSALIO{
 			} else {
 				Transform prefab = Resources.Load<Transform> ("Models/" + Singleton<LevelController>.Instance.CurrentLevel.targetName);
 				if (prefab != null) {
-					Transform obj = Instantiate<Transform> (prefab, targetPosition.position, Quaternion.identity);
-					obj.SetParent(targetPosition);
+					Transform model = Instantiate<Transform> (prefab, targetPosition.position, Quaternion.identity);
+					model.SetParent(targetPosition);
 					// Scaled by 100 and pushed to z -60 so the 3D model shows at UI scale in front
 					// of the panel.
-					obj.localScale = Vector3.one * 100f;
-					Vector3 pos=obj.localPosition;
+					model.localScale = Vector3.one * 100f;
+					Vector3 pos=model.localPosition;
 					pos.z = -60f;
-					obj.localPosition = pos;
-					targetObject = obj;
+					model.localPosition = pos;
+					targetObject = model;
 				}
 			}
 		}

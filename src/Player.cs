@@ -156,14 +156,14 @@ namespace RALSALIO{
         
         private AudioSource GetAudioSource(AudioClip clip, float volume,bool loop = false)
         {
-            AudioSource startingSource = gameObject.AddComponent<AudioSource>();
-            startingSource.clip = clip;
-            startingSource.playOnAwake = false;
-            startingSource.loop = loop;
-            startingSource.mute = !SoundController.IsSoundOn();
-            startingSource.rolloffMode = AudioRolloffMode.Linear;
-            startingSource.volume = volume;
-            return startingSource;
+            AudioSource source = gameObject.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.playOnAwake = false;
+            source.loop = loop;
+            source.mute = !SoundController.IsSoundOn();
+            source.rolloffMode = AudioRolloffMode.Linear;
+            source.volume = volume;
+            return source;
         }
 
         private void Walk()
@@ -326,10 +326,10 @@ namespace RALSALIO{
             SetStateAndAnim(PlayerState.kPlayerDead, DIE_ANIMATION_INDEX, true);
             GetComponent<Rigidbody>().velocity = Vector3.zero;
             StopRunningSound();
-            AudioSource a = GetAudioSource(deathClip, 1f);
-            a.Play();
+            AudioSource deathSource = GetAudioSource(deathClip, 1f);
+            deathSource.Play();
             // Removes the temporary AudioSource once the clip has finished.
-            Destroy(a, a.clip.length);
+            Destroy(deathSource, deathSource.clip.length);
         }
 
         public float GetXJoystickValue()

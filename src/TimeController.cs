@@ -90,10 +90,10 @@ namespace RALSALIO
 
         private void Update_UI ()
 		{
-			float c = this.currentTime;
-            if (c < 0)
-                c = 0;
-			timerText.text = "Time: " + (int)c;
+			float timeLeft = this.currentTime;
+            if (timeLeft < 0)
+                timeLeft = 0;
+			timerText.text = "Time: " + (int)timeLeft;
 		}
 
 		private void Update ()
