@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The rules the jobs rest on, related cases together.</summary>
+	/// <summary>The rules those parts rest on, related cases together.</summary>
 	public class RuleTests : GameTest
 	{
 		[Fact]

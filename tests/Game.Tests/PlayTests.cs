@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>One test a job, driving the game as a player does.</summary>
-	public class JobTests : GameTest
+	/// <summary>Each part of the game, played as a player plays it.</summary>
+	public class PlayTests : GameTest
 	{
 		/// <summary>A seed whose first coin shows the ad.</summary>
 		const int AdSeed = 1;
