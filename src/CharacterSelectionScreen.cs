@@ -83,7 +83,7 @@ namespace RALSALIO
                 // Only these two product IDs unlock a character here. The character recorded is
                 // the page on view when the purchase completes, not the one tied to the product
                 // ID.
-                if(product_ID == InventoryController.UNLOCK_CHARACTER_1_ID || product_ID == InventoryController.UNLOCK_CHARACTER_2_ID)
+                if(product_ID == "com.calderel.tigersimulatorfree.character1" || product_ID == "com.calderel.tigersimulatorfree.character2")
                 {
                     // Show msg to user
                     Dialogue d = Dialogue.InstantiateInfoDialogue();
@@ -110,11 +110,11 @@ namespace RALSALIO
 			rt.DOShakeScale (0.5f, 0.1f, 10, 90);
             // Target is locked
 
-            if(currentPage == CHARACTER_1_TO_BE_UNLOCKED_FROM_IN_APP && !InventoryController.isCharacter1UnLocked())
+            if(currentPage == 1 && !InventoryController.isCharacter1UnLocked())
             {
                 InventoryController.PurchaseCharacter1();
             }
-            else if(currentPage == CHARACTER_2_TO_BE_UNLOCKED_FROM_IN_APP && !InventoryController.isCharacter2UnLocked())
+            else if(currentPage == 2 && !InventoryController.isCharacter2UnLocked())
             { // we need to buy new 
                 InventoryController.PurchaseCharacter2();
             } else
@@ -202,7 +202,7 @@ namespace RALSALIO
 				selectButtonTitle.DOText ("Selected ", animationTime);
 			}
             // It is an unlocked Character, nothing to purchase from in app
-            else if(nextPage == 0 || (nextPage == CHARACTER_1_TO_BE_UNLOCKED_FROM_IN_APP &&  InventoryController.isCharacter1UnLocked()) || (nextPage == CHARACTER_2_TO_BE_UNLOCKED_FROM_IN_APP && InventoryController.isCharacter2UnLocked()))
+            else if(nextPage == 0 || (nextPage == 1 &&  InventoryController.isCharacter1UnLocked()) || (nextPage == 2 && InventoryController.isCharacter2UnLocked()))
             {
                 selectButtonInnerTextTitle.transform.parent.gameObject.SetActive(false);
                 selectButtonTitle.DOText("Select Dinosaur ", animationTime);
